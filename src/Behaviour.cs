@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public enum Behaviour
+{
+    follower,
+    sentry,
+    roamer,
+    shooter,
+    boss
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.WSA;
+
+public class BulletMove : MonoBehaviour
+{
+    public Vector2 direction;
+    public float bulletSpeed;
+    public float pierce;
+    // Start is called before the first frame update
+    void Start()
+    {
+        // Velocity is set once at spawn. Player.ShootBullet passes a normalized direction, so
+        // bulletSpeed is in units per second.
+        GetComponent<Rigidbody2D>().linearVelocity = direction * bulletSpeed;
+        transform.rotation = Quaternion.Euler(transform.rotation.x, transform.rotation.y, transform.rotation.z);
+    }
+    private void OnTriggerEnter2D(Collider2D collision)
+    {
+        if (collision.gameObject.tag == "Finish") 
+            Destroy(gameObject);
+    }
+
+}
