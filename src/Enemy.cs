@@ -56,7 +56,7 @@ public class Enemy : MonoBehaviour
     }
     private void BehaviourManager()
     {
-        if (behaviour == Behaviour.normal)
+        if (behaviour == Behaviour.follower)
         {
             transform.position = Vector2.MoveTowards(transform.position,player.transform.position, speedFinal);
         }
