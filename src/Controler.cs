@@ -46,8 +46,8 @@ public class Controler : MonoBehaviour
             time = time - 60;
         }
 
-        // Seconds are truncated and not zero-padded, so 1 minute 5.7 seconds shows as 1:5.
-        timer.text = minutes + ":" + ((int)time);
+        // Seconds are truncated and padded to two digits, so 1 minute 5.7 seconds shows as 1:05.
+        timer.text = minutes + ":" + ((int)time).ToString("00");
     }
     Transform GetClosestEnemy(List<GameObject> enemies)
     {

@@ -176,9 +176,9 @@ public class Player : MonoBehaviour
 
         Vector2 movement = new Vector2(ejeX * playerSpeed*playerSpeedMod, ejeY * playerSpeed * playerSpeedMod);
 
-        // Capped at playerSpeed, so diagonal input (length about 1.41) moves no faster than
-        // straight input.
-        rb2d.linearVelocity = Vector2.ClampMagnitude(movement, playerSpeed);
+        // Capped at playerSpeed times playerSpeedMod, so diagonal input (length about 1.41) moves no
+        // faster than straight input.
+        rb2d.linearVelocity = Vector2.ClampMagnitude(movement, playerSpeed * playerSpeedMod);
 
     }
     public void PlayerDamage(float damage)

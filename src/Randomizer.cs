@@ -229,7 +229,7 @@ public class Randomizer : MonoBehaviour
                         }
                         break;
                     case 10:
-                        text[i].text = ("Increase defense" + 1.ToString());
+                        text[i].text = ("Increase defense + " + 1.ToString());
                         text[i].transform.parent.gameObject.GetComponent<Image>().sprite = Artes[tempRand];
                         if (rarity == 0)
                         {

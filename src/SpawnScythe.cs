@@ -56,9 +56,8 @@ public class SpawnScythe : MonoBehaviour
                     // parent's Player.
                     spawnedFoice.GetComponent<ScytheFunction>().transform.parent = gameObject.transform;
 
-                    // Read before Start sets it, so this may be the prefab value, not the duration
-                    // plus one.
-                    time = spawnedFoice.GetComponent<ScytheFunction>().time;
+                    // The ring's lifetime, as ScytheFunction.Start sets it.
+                    time = script.scytheDuration + 1;
                 }
                 StartCoroutine(RechargeTimeCounter(time));
             }
