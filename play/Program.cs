@@ -2,6 +2,7 @@
 // runs frames from typed commands, printing what the screen shows after each one.
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using TMPro;
 using UnityEngine;
@@ -37,7 +38,7 @@ public static class Program
     {
         string[] words = line.Trim().ToLowerInvariant().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         float seconds = 1;
-        SceneChange menu = Engine.Find<SceneChange>().Find(found => true);
+        SceneChange menu = Engine.Find<SceneChange>().FirstOrDefault();
         if (words.Length == 0 || words.Length > 2
             || words.Length == 2 && !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
             words = new[] { "help" };

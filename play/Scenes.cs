@@ -114,6 +114,7 @@ public static class Scenes
         boss.expBoss = bossOrb;
         bossObject.AddComponent<CircleCollider2D>().radius = 1;
         Spawner spawner = bossObject.AddComponent<Spawner>();
+        // A [SerializeField] private field, which the inspector sets.
         typeof(Spawner).GetField("controler", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(spawner, controler);
         spawner.enemies.Add(enemy);
         spawner.enemies.Add(horse);

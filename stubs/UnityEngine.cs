@@ -67,7 +67,7 @@ namespace UnityEngine
         }
 
         internal bool activeInHierarchy => activeSelf && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
-        internal bool inScene => !destroyed && !(transform.parent is null ? prefab : !transform.parent.gameObject.inScene);
+        internal bool inScene => !destroyed && (transform.parent is null ? !prefab : transform.parent.gameObject.inScene);
     }
 
     public class Component : Object

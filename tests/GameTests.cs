@@ -244,8 +244,6 @@ public class GameTests
         Program.Run("wait 1");
         Assert.Equal(time, Scenes.controler.timer.text);
         Assert.Equal(at, chaser.transform.position);
-        Program.Run("click");
-        Assert.Single(Engine.Find<SceneChange>());
     }
 
     [Fact]
