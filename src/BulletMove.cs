@@ -13,7 +13,7 @@ public class BulletMove : MonoBehaviour
         // Velocity is set once at spawn. Player.ShootBullet passes a normalized direction, so
         // bulletSpeed is in units per second.
         GetComponent<Rigidbody2D>().linearVelocity = direction * bulletSpeed;
-        transform.rotation = Quaternion.Euler(transform.rotation.x, transform.rotation.y, transform.rotation.z);
+        transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles.x, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z);
     }
     private void OnTriggerEnter2D(Collider2D collision)
     {

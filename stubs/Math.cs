@@ -81,6 +81,20 @@ namespace UnityEngine
         public static Quaternion Euler(float x, float y, float z) =>
             AngleAxis(y, new Vector3(0, 1, 0)) * AngleAxis(x, new Vector3(1, 0, 0)) * AngleAxis(z, Vector3.forward);
 
+        /// <summary>The degrees, each from 0 to 360, that Euler turns by to give this rotation.</summary>
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                float sinX = Math.Clamp(2 * (w * x - y * z), -1, 1);
+                Vector3 radians = new Vector3(MathF.Asin(sinX), MathF.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y)),
+                    MathF.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z)));
+                return new Vector3(Degrees(radians.x), Degrees(radians.y), Degrees(radians.z));
+            }
+        }
+
+        static float Degrees(float radians) => (radians * Mathf.Rad2Deg + 360) % 360;
+
         internal static Quaternion AngleAxis(float angle, Vector3 axis)
         {
             float half = angle * Mathf.PI / 360, scale = MathF.Sin(half) / MathF.Sqrt(axis.sqrMagnitude);

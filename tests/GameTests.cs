@@ -149,6 +149,10 @@ public class GameTests
         Assert.InRange(shots[1].time - shots[0].time, 0.19, 0.25);
         Assert.InRange(shots[2].time - shots[1].time, 0.99, 1.05); // bulletCooldown 1 / bulletCooldownMod 1
         Assert.Equal(1, shots[0].thing.GetComponent<BulletMove>().direction.x, 3); // toward (3, 0)
+        Foe(-1, 1, life: 100); // closer, once registered
+        GameObject aimed = Watch("Bullet(Clone)", 2.5f).First(shot => shot.thing.GetComponent<BulletMove>().direction.y > 0).thing;
+        Vector3 nose = aimed.transform.rotation * new Vector3(1, 0, 0);
+        Assert.Equal((-0.707, 0.707), (Math.Round(nose.x, 3), Math.Round(nose.y, 3))); // the bullet keeps its aim
     }
 
     [Fact]
