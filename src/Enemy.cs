@@ -171,6 +171,9 @@ public class Enemy : MonoBehaviour
         if (gameObject.tag != "Boss")
         {
             speedEnemy = 0;
+            // The minute bonus is held too, or Update would still move the enemy.
+            float modTime = speedModTime;
+            speedModTime = 0;
             if (gameObject.GetComponent<CircleCollider2D>() != null)
             {
                 gameObject.GetComponent<CircleCollider2D>().enabled = false;
@@ -190,6 +193,7 @@ public class Enemy : MonoBehaviour
                 gameObject.GetComponent<CapsuleCollider2D>().enabled = true;
             }
             speedEnemy = currentSpeed;
+            speedModTime = modTime;
         }
         
         controler.allEnemies.Add(gameObject);
