@@ -36,7 +36,7 @@ public class Spawner : MonoBehaviour
         // Spawn point falls within plus or minus spawnArea of this object on each axis.
         var randomY = Random.Range(transform.position.y + spawnArea.y, transform.position.y + (spawnArea.y * -1));
         var randomX = Random.Range(transform.position.x + spawnArea.x, transform.position.x + (spawnArea.x * -1));
-        UnityEngine.Object.Instantiate(enemies[random], new Vector3(randomX, randomY), new Quaternion(0, 0, 0, 1)).GetComponent<Enemy>().SetControler(controler);
+        Instantiate(enemies[random], new Vector3(randomX, randomY), Quaternion.identity).GetComponent<Enemy>().SetControler(controler);
 
         if (controler.minutes > 0)
         {
