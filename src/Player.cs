@@ -207,8 +207,7 @@ public class Player : MonoBehaviour
         
         Vector2 targetPosition = new Vector2(targetEnemy.transform.position.x, targetEnemy.transform.position.y);
         Vector2 currentPosition = new Vector2(transform.position.x, transform.position.y);
-        Vector2 direction = new Vector2(0,0);
-        direction = targetPosition - currentPosition;
+        Vector2 direction = targetPosition - currentPosition;
         Quaternion rotation = Quaternion.Euler(0,0, Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg); 
         GameObject bull = Instantiate(bullet, currentPosition, rotation);
         direction.Normalize();
